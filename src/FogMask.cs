@@ -8,6 +8,12 @@ public class FogMask : SingletonMono<FogMask>
 
     private Vector3 m_scale;
 
+    protected override void Awake()
+    {
+        base.Awake();
+        GameEventManager.Event_Player_HappinessChanged.AddListener(SetRadius);
+    }
+
     public void SetRadius(Happiness happiness)
     {
         // Example: value 50 of 0..100, camera size 3.5, ExtraScale 0, Min 2 gives 0.5 * (7 - 2) +
