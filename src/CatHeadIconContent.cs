@@ -38,9 +38,6 @@ public class CatHeadIconContent : SingletonMono<CatHeadIconContent>
         SetFirst(CatHeadIcon.EState.Wait, CatHeadIcon.EState.Survive);
     }
 
-    /// <summary>
-    /// Once every cat has died or been rescued, the round is won unless it is already over.
-    /// </summary>
     private void SetFirst(CatHeadIcon.EState from, CatHeadIcon.EState to)
     {
         CatHeadIcon icon = m_icons.Find(i => i.State == from);
@@ -49,6 +46,7 @@ public class CatHeadIconContent : SingletonMono<CatHeadIconContent>
             icon.SetState(to);
         }
 
+        // Once every cat has died or been rescued, the round is won unless it is already over.
         if (!m_icons.Exists(i => i.State == CatHeadIcon.EState.NoFill || i.State == CatHeadIcon.EState.Wait) && !SingletonMono<MainScene>.Instance.IsGameFinish)
         {
             SingletonMono<MainScene>.Instance.Win();

@@ -204,7 +204,7 @@ public class Camera : Behaviour
     public float orthographicSize = 5;
     public Color backgroundColor;
 
-    public static Camera main => EngineHost.s_objects.Where(o => o.tag == "MainCamera").Select(o => o.GetComponent<Camera>()).First(c => c && c.enabled && c.gameObject.activeInHierarchy);
+    public static Camera main => EngineHost.s_objects.Where(o => o.tag == "MainCamera" && o.activeInHierarchy).Select(o => o.GetComponent<Camera>()).First(c => c.enabled);
 }
 
 public class SpriteRenderer : Behaviour
