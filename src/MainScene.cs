@@ -96,6 +96,8 @@ public class MainScene : SingletonMono<MainScene>
 
     private Coroutine m_createCatCo;
 
+    private Coroutine m_focusCo;
+
     private DigitalRuby.RainMaker.RainScript2D m_rain;
 
 
@@ -229,12 +231,17 @@ public class MainScene : SingletonMono<MainScene>
             trans.gameObject.SetActive(value < 50);
         }
 
-        StartCoroutine(Co_Focus());
+        if (m_focusCo != null)
+        {
+            StopCoroutine(m_focusCo);
+        }
+        m_focusCo = StartCoroutine(Co_Focus());
     }
 
     public IEnumerator Co_Focus()
     {
         // Zooms from the outdoor size out to the indoor size.
+        Camera.main.DOKill();
         Camera.main.orthographicSize = OutHomeCameraSize;
         Camera.main.DOOrthoSize(InHomeCameraSize, FocusSceneDuration).SetEase(Ease.InQuad);
         yield return new WaitForSeconds(FocusSceneDuration);

@@ -53,7 +53,6 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.SceneManagement
 {
-    // A namespace reaches another assembly only through a type in it.
     internal class SceneManagementNamespace
     {
     }
