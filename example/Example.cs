@@ -19,7 +19,7 @@ public static class Example
         while ((line = Console.ReadLine()) != null)
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length > 0 && float.TryParse(words[^1], out float seconds) && words[..^1].All(w => Enum.IsDefined(typeof(KeyCode), w)))
+            if (words.Length > 0 && float.TryParse(words[^1], out float seconds) && seconds >= 0 && words[..^1].All(w => Enum.IsDefined(typeof(KeyCode), w)))
             {
                 Run(seconds, words[..^1].Select(Enum.Parse<KeyCode>).ToArray());
                 Console.WriteLine(Status());
@@ -166,7 +166,7 @@ public static class Example
         return status;
     }
 
-    public static bool On(Component component) => component.gameObject.activeSelf;
+    private static bool On(Component component) => component.gameObject.activeSelf;
 
     private static string Position(Component component) => $"({component.transform.position.x:0.0}, {component.transform.position.y:0.0})";
 

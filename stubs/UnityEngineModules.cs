@@ -53,6 +53,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.SceneManagement
 {
+    // A namespace reaches another assembly only through a type in it.
     internal class SceneManagementNamespace
     {
     }

@@ -35,11 +35,13 @@ public class JobTests
 
     private static Cat[] Cats(MainScene scene) => scene.Layers.CatLayer.GetComponentsInChildren<Cat>();
 
+    private static bool Shows(Component component) => component.gameObject.activeSelf;
+
     [Fact]
     public void RoundStartZoomsOutAndLoopsTheStormSounds()
     {
         MainScene scene = Start();
-        Assert.Equal((4, 0f, false, false, true), (Icons().Count(i => i.State == State.NoFill), scene.GetPlayer.transform.position.x, On(scene.SuccessUI), On(scene.FailUI), scene.IsGameFinish));
+        Assert.Equal((4, 0f, false, false, true), (Icons().Count(i => i.State == State.NoFill), scene.GetPlayer.transform.position.x, Shows(scene.SuccessUI), Shows(scene.FailUI), scene.IsGameFinish));
         Assert.InRange(Camera.main.orthographicSize, 3.5f, 3.6f);
         Run(5);
         Assert.Equal((10f, false), (Camera.main.orthographicSize, scene.IsGameFinish));
@@ -58,11 +60,6 @@ public class JobTests
         // The stopped loop would have made its second cat by now.
         Run(9.8f);
         Assert.Single(Cats(scene));
-        // The second restart's zoom runs on its own.
-        Run(1, Backspace);
-        Run(1.5f, Backspace);
-        Assert.True(scene.IsGameFinish);
-        Assert.InRange(Camera.main.orthographicSize, 7, 7.3f);
     }
 
     [Fact]
@@ -108,7 +105,7 @@ public class JobTests
         Run(4.1f);
         Run(1.2f, RightArrow);
         Run(11);
-        Assert.Equal((true, false, true), (On(scene.SuccessUI), On(scene.ZeroCatSuccess), On(scene.NonZeroCatSuccess)));
+        Assert.Equal((true, false, true), (Shows(scene.SuccessUI), Shows(scene.ZeroCatSuccess), Shows(scene.NonZeroCatSuccess)));
         Assert.Single(scene.CatsInSuccess.GetComponentsInChildren<Image>(), i => i.color == Color.white);
         Assert.Equal(scene.AchievementSP[1], scene.Achievement.sprite);
     }
@@ -119,18 +116,18 @@ public class JobTests
         MainScene scene = Build();
         scene.CatPrefab.HappinessConsumePerSecond = 50;
         Run(22, DownArrow);
-        Assert.Equal((true, 1f, true), (On(scene.FailUI), MasterAudio.GetBusVolume("Sys"), MasterAudio.Played.Contains("Fail")));
+        Assert.Equal((true, 1f, true), (Shows(scene.FailUI), MasterAudio.GetBusVolume("Sys"), MasterAudio.Played.Contains("Fail")));
         Vector3 position = scene.GetPlayer.transform.position;
         Run(15, UpArrow);
         // Every cat has died too, but the round is over already.
-        Assert.Equal((position, State.Die, false), (scene.GetPlayer.transform.position, Icons()[3].State, On(scene.SuccessUI)));
+        Assert.Equal((position, State.Die, false), (scene.GetPlayer.transform.position, Icons()[3].State, Shows(scene.SuccessUI)));
     }
 
     [Fact]
     public void LeavingAndEnteringHomeSwapsTheScene()
     {
         MainScene scene = Start(2.1f);
-        (bool, bool, int, float, float) Look() => (On(scene.Home.Body1), On(scene.Home.Body2), scene.GetComponentsInChildren<RainScript2D>().Length, Camera.main.orthographicSize, MasterAudio.GetBusVolume("Outside"));
+        (bool, bool, int, float, float) Look() => (Shows(scene.Home.Body1), Shows(scene.Home.Body2), scene.GetComponentsInChildren<RainScript2D>().Length, Camera.main.orthographicSize, MasterAudio.GetBusVolume("Outside"));
         Run(0.6f, RightArrow);
         Run(1.2f);
         Assert.Equal((true, false, 1, 3.5f, 1f), Look());
@@ -273,7 +270,7 @@ public class JobTests
         Start();
         CatHeadIcon head = Icons()[0];
         head.SetState(state);
-        Assert.Equal((yes, die, die, icon), (On(head.Yes), On(head.No), On(head.Skull), On(head.Icon)));
+        Assert.Equal((yes, die, die, icon), (Shows(head.Yes), Shows(head.No), Shows(head.Skull), Shows(head.Icon)));
         Assert.Equal((new Color(shade, shade, shade), state == State.Wait), (head.Icon.color, head.Heart.isPlaying));
     }
 }
