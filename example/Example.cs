@@ -152,11 +152,11 @@ public static class Example
     public static string Status()
     {
         MainScene scene = SingletonMono<MainScene>.Instance;
-        Player player = scene.GetPlayer;
+        Player player = scene.Player;
         string status = string.Join(" | ", $"t {Time.time:0.00}",
-            $"player {Position(player)} {(player.IsOutHome ? "outdoors" : "home")} happy {player.Happy.GetValue:0.0}/{player.Happy.Max:0} speed {player.Speed:0.0}",
+            $"player {Position(player)} {(player.IsOutHome ? "outdoors" : "home")} happy {player.Happy.Value:0.0}/{player.Happy.Max:0} speed {player.Speed:0.0}",
             $"fog {SingletonMono<FogMask>.Instance.transform.localScale.x:0.0}", $"camera {Camera.main.orthographicSize:0.0}",
-            $"cats [{string.Join(", ", scene.Layers.CatLayer.GetComponentsInChildren<Cat>().Select(c => $"{Position(c)} {c.Happy.GetValue:0}"))}]",
+            $"cats [{string.Join(", ", scene.Layers.CatLayer.GetComponentsInChildren<Cat>().Select(c => $"{Position(c)} {c.Happy.Value:0}"))}]",
             $"icons {string.Join(" ", SingletonMono<CatHeadIconContent>.Instance.GetComponentsInChildren<CatHeadIcon>().Select(i => i.State))}",
             $"rescued {scene.PlayerData.RescueCat}", $"fail {On(scene.FailUI)}",
             $"success {On(scene.SuccessUI)}" + (On(scene.SuccessUI) ? $" {(On(scene.ZeroCatSuccess) ? "zero" : "non-zero")} {scene.Achievement.sprite.name}" : ""),

@@ -14,6 +14,6 @@ public class CatHealth : MonoBehaviour
 
     public void ChangeHappy(Happiness happiness)
     {
-        Fill.fillAmount = happiness.GetValue / happiness.Max;
+        Fill.fillAmount = happiness.Value / happiness.Max;
     }
 }

@@ -18,7 +18,7 @@ public class FogMask : SingletonMono<FogMask>
     {
         // Example: value 50 of 0..100, camera size 3.5, ExtraScale 0, Min 2 gives 0.5 * (7 - 2) +
         // 2 = 4.5.
-        float scale = (happiness.GetValue / (happiness.Max - happiness.Min)) * ((SingletonMono<MainScene>.Instance.OutHomeCameraSize + ExtraScale) * 2 - Min) + Min;
+        float scale = (happiness.Value / (happiness.Max - happiness.Min)) * ((SingletonMono<MainScene>.Instance.OutHomeCameraSize + ExtraScale) * 2 - Min) + Min;
         m_scale = new Vector3(scale, scale, 1);
     }
 

@@ -17,7 +17,7 @@ public class Happiness : MonoBehaviour
     /// <summary>
     /// After exhaustion, writes are dropped until Recover clears the flag.
     /// </summary>
-    public float GetValue
+    public float Value
     {
         get => m_value;
         set
@@ -42,17 +42,17 @@ public class Happiness : MonoBehaviour
 
     public void Set(float value)
     {
-        GetValue = Mathf.Clamp(value, Min, Max);
+        Value = Mathf.Clamp(value, Min, Max);
     }
 
     public void Add(float delta)
     {
-        Set(GetValue + delta);
+        Set(Value + delta);
     }
 
     public void Reduce(float delta)
     {
-        Set(GetValue - delta);
+        Set(Value - delta);
     }
 
     public void Recover()

@@ -18,6 +18,6 @@ public class HappinessBar : SingletonMono<HappinessBar>
 
     private void OnHappinessChanged(Happiness happiness)
     {
-        Fill.fillAmount = happiness.GetValue / happiness.Max;
+        Fill.fillAmount = happiness.Value / happiness.Max;
     }
 }

@@ -82,7 +82,7 @@ public class MainScene : SingletonMono<MainScene>
 
     public List<Sprite> AchievementSP = new List<Sprite>();
 
-    public Player GetPlayer
+    public Player Player
     {
         get;
         private set;
@@ -112,7 +112,7 @@ public class MainScene : SingletonMono<MainScene>
     private void Start()
     {
         // StartGame creates the player before Co_Thunder's first strike, at least 3 s later, reads
-        // GetPlayer.
+        // Player.
         StartGame();
         
 
@@ -143,7 +143,7 @@ public class MainScene : SingletonMono<MainScene>
     private void StartThunder()
     {
         // The flash plays only outdoors; the thunder sound always plays.
-        if (GetPlayer.IsOutHome)
+        if (Player.IsOutHome)
         {
             // Flashes back to the colour at strike time, which mid-transition is a mid-tween
             // colour.
@@ -203,13 +203,13 @@ public class MainScene : SingletonMono<MainScene>
         MasterAudio.SetBusVolumeByName("Sys", 0f);
         MasterAudio.StopBus("Sys");
 
-        if (GetPlayer != null)
+        if (Player != null)
         {
-            Destroy(GetPlayer.gameObject);
+            Destroy(Player.gameObject);
         }
 
-        GetPlayer = Instantiate(PlayerPrefab, Layers.PlayerLayer);
-        GetPlayer.transform.position = Home.transform.position;
+        Player = Instantiate(PlayerPrefab, Layers.PlayerLayer);
+        Player.transform.position = Home.transform.position;
 
         // Destroy is deferred, so old cats vanish at the end of the frame.
         foreach (Transform tran in Layers.CatLayer)

@@ -17,7 +17,7 @@ public class RoleCamera : MonoBehaviour
 
     private void LateUpdate()
     {
-        Vector3 player = SingletonMono<MainScene>.Instance.GetPlayer.transform.position;
+        Vector3 player = SingletonMono<MainScene>.Instance.Player.transform.position;
         transform.position = new Vector3(player.x, player.y, transform.position.z);
     }
 }

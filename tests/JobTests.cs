@@ -41,7 +41,7 @@ public class JobTests
     public void RoundStartZoomsOutAndLoopsTheStormSounds()
     {
         MainScene scene = Start();
-        Assert.Equal((4, 0f, false, false, true), (Icons().Count(i => i.State == State.NoFill), scene.GetPlayer.transform.position.x, Shows(scene.SuccessUI), Shows(scene.FailUI), scene.IsGameFinish));
+        Assert.Equal((4, 0f, false, false, true), (Icons().Count(i => i.State == State.NoFill), scene.Player.transform.position.x, Shows(scene.SuccessUI), Shows(scene.FailUI), scene.IsGameFinish));
         Assert.InRange(Camera.main.orthographicSize, 3.5f, 3.6f);
         Run(5);
         Assert.Equal((10f, false), (Camera.main.orthographicSize, scene.IsGameFinish));
@@ -52,9 +52,9 @@ public class JobTests
     public void RestartBringsANewPlayerAndOneSpawnLoop()
     {
         MainScene scene = Start(5);
-        Player old = scene.GetPlayer;
+        Player old = scene.Player;
         Run(0.1f, Backspace);
-        Assert.Equal((false, true, 0f, 0, State.NoFill), (old == true, scene.GetPlayer == true, scene.GetPlayer.transform.position.x, Cats(scene).Length, Icons()[0].State));
+        Assert.Equal((false, true, 0f, 0, State.NoFill), (old == true, scene.Player == true, scene.Player.transform.position.x, Cats(scene).Length, Icons()[0].State));
         Run(4);
         Assert.Single(Cats(scene));
         // The stopped loop would have made its second cat by now.
@@ -81,8 +81,8 @@ public class JobTests
         Run(6);
         Cat cat = Cats(scene).Single();
         CatHealth entry = SingletonMono<CatHealthContent>.Instance.GetComponentsInChildren<CatHealth>().Single();
-        Assert.InRange(cat.Happy.GetValue, 50, 70);
-        Assert.Equal((cat.Happy.GetValue / 100, cat.Happy.GetValue / 100, cat.CatHead.sprite), (cat.CatHealth.Fill.fillAmount, entry.Fill.fillAmount, entry.Head.sprite));
+        Assert.InRange(cat.Happy.Value, 50, 70);
+        Assert.Equal((cat.Happy.Value / 100, cat.Happy.Value / 100, cat.CatHead.sprite), (cat.CatHealth.Fill.fillAmount, entry.Fill.fillAmount, entry.Head.sprite));
         Run(4);
         Assert.Equal((false, State.Die), (cat || entry, Icons()[0].State));
     }
@@ -117,10 +117,10 @@ public class JobTests
         scene.CatPrefab.HappinessConsumePerSecond = 50;
         Run(22, DownArrow);
         Assert.Equal((true, 1f, true), (Shows(scene.FailUI), MasterAudio.GetBusVolume("Sys"), MasterAudio.Played.Contains("Fail")));
-        Vector3 position = scene.GetPlayer.transform.position;
+        Vector3 position = scene.Player.transform.position;
         Run(15, UpArrow);
         // Every cat has died too, but the round is over already.
-        Assert.Equal((position, State.Die, false), (scene.GetPlayer.transform.position, Icons()[3].State, Shows(scene.SuccessUI)));
+        Assert.Equal((position, State.Die, false), (scene.Player.transform.position, Icons()[3].State, Shows(scene.SuccessUI)));
     }
 
     [Fact]
@@ -162,20 +162,20 @@ public class JobTests
     [Fact]
     public void ArrowKeysMoveThePlayerAndOnlyOutdoorsWearsItDown()
     {
-        Player player = Start().GetPlayer;
+        Player player = Start().Player;
         Run(1, UpArrow);
         Assert.Equal(player.Speed, player.transform.position.y, 3);
-        Assert.InRange(player.Happy.GetValue, 97, 99.9f);
+        Assert.InRange(player.Happy.Value, 97, 99.9f);
         Run(1, DownArrow);
         Run(1);
-        Assert.Equal(player.Happy.Max, player.Happy.GetValue);
+        Assert.Equal(player.Happy.Max, player.Happy.Value);
     }
 
     [Fact]
     public void EachBuffDoesItsPartAndRestartUndoesTheBar()
     {
         MainScene scene = Start(4.1f);
-        Player player = scene.GetPlayer;
+        Player player = scene.Player;
         BuffBase[] buffs = scene.Buffs.ToArray();
         // The rescue's buff is then IncreaseHappy.
         scene.Buffs.RemoveRange(0, 2);
@@ -197,22 +197,22 @@ public class JobTests
         Assert.InRange(fog.localScale.x, 41.5f, 42);
         Run(4.6f, UpArrow);
         // h / 100 * (3.5 * 2 - Min 2) + 2
-        Assert.Equal(scene.GetPlayer.Happy.GetValue / 20 + 2, fog.localScale.x, 0.2f);
+        Assert.Equal(scene.Player.Happy.Value / 20 + 2, fog.localScale.x, 0.2f);
     }
 
     [Fact]
     public void TheHappinessBarFillsWithThePlayersHappiness()
     {
-        Player player = Start().GetPlayer;
+        Player player = Start().Player;
         Run(2, UpArrow);
-        Assert.InRange(player.Happy.GetValue, 90, 99);
-        Assert.Equal(player.Happy.GetValue / 100, SingletonMono<HappinessBar>.Instance.Fill.fillAmount);
+        Assert.InRange(player.Happy.Value, 90, 99);
+        Assert.Equal(player.Happy.Value / 100, SingletonMono<HappinessBar>.Instance.Fill.fillAmount);
     }
 
     [Fact]
     public void TheHeartShowsOnlyAtHome()
     {
-        SpriteRenderer heart = Start().GetPlayer.GetComponentsInChildren<SpriteRenderer>()[0];
+        SpriteRenderer heart = Start().Player.GetComponentsInChildren<SpriteRenderer>()[0];
         Assert.True(heart.enabled);
         Run(1, UpArrow);
         Assert.False(heart.enabled);
@@ -223,7 +223,7 @@ public class JobTests
     {
         MainScene scene = Start();
         Run(1, RightArrow);
-        Assert.Equal((scene.GetPlayer.transform.position + new Vector3(0, 0, -10), Camera.main.orthographicSize), (Camera.main.transform.position, scene.BGCamera.orthographicSize));
+        Assert.Equal((scene.Player.transform.position + new Vector3(0, 0, -10), Camera.main.orthographicSize), (Camera.main.transform.position, scene.BGCamera.orthographicSize));
     }
 
     [Fact]
@@ -252,12 +252,12 @@ public class JobTests
         int exhausts = 0;
         happy.EventOnValueExhaust.AddListener(() => exhausts++);
         happy.Set(150);
-        Assert.Equal(100, happy.GetValue);
+        Assert.Equal(100, happy.Value);
         happy.Reduce(120);
         happy.Add(30);
-        Assert.Equal((0f, true, 1), (happy.GetValue, happy.IsExhausted, exhausts));
+        Assert.Equal((0f, true, 1), (happy.Value, happy.IsExhausted, exhausts));
         happy.Recover();
-        Assert.Equal((100f, false), (happy.GetValue, happy.IsExhausted));
+        Assert.Equal((100f, false), (happy.Value, happy.IsExhausted));
     }
 
     [Theory]
