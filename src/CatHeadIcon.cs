@@ -28,7 +28,7 @@ public class CatHeadIcon : MonoBehaviour
         Yes.gameObject.SetActive(state == EState.Survive);
         No.gameObject.SetActive(state == EState.Die);
         Skull.gameObject.SetActive(state == EState.Die);
-        Icon.gameObject.SetActive(!(state == EState.Die));
+        Icon.gameObject.SetActive(state != EState.Die);
 
         if(state == EState.NoFill)
         {

@@ -127,12 +127,11 @@ public class MainScene : SingletonMono<MainScene>
         while (true)
         {
             // Integer Range gives 3..6 whole seconds between strikes.
-            yield return new WaitForSeconds((float)Random.Range(3, 7));
+            yield return new WaitForSeconds(Random.Range(3, 7));
             StartThunder();
-            float rnd = Random.Range(0f, 100f);
 
             // Half the strikes add a second flash 0.3-0.7 s later.
-            if(rnd < 50f)
+            if(Random.Range(0f, 100f) < 50f)
             {
                 yield return new WaitForSeconds(Random.Range(0.3f, 0.7f));
                 StartThunder();
@@ -227,8 +226,7 @@ public class MainScene : SingletonMono<MainScene>
         foreach (Transform trans in TempObstacle)
         {
             // 0..99, so each obstacle is active with a 50% chance.
-            float value = Random.Range(0, 100);
-            trans.gameObject.SetActive(value < 50);
+            trans.gameObject.SetActive(Random.Range(0, 100) < 50);
         }
 
         if (m_focusCo != null)
@@ -397,14 +395,7 @@ public class MainScene : SingletonMono<MainScene>
     {
         while (true)
         {
-            var result = MasterAudio.PlaySound(soundGroupName);
-
-            var action = result.ActingVariation;
-
-            var source = action.VarAudio;
-            var clip = source.clip;
-
-            yield return new WaitForSeconds(clip.length);
+            yield return new WaitForSeconds(MasterAudio.PlaySound(soundGroupName).ActingVariation.VarAudio.clip.length);
         }
     }
 
