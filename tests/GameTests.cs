@@ -12,9 +12,9 @@ using State = CatHeadIcon.EState;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
-    public JobTests()
+    public GameTests()
     {
         EngineHost.Reset();
         // The game's events are static, so they outlive a scene.
